@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FPSDisplay : MonoBehaviour {
+	float deltaTime = 0.0f;
+	public Text fpscounter;
+
+	void Update () {
+		if (fpscounter) {
+			deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+			float msec = deltaTime * 1000.0f;
+			float fps = 1.0f / deltaTime;
+			fpscounter.text = string.Format ("{0:0.0} ms ({1:0.} fps)", msec, fps);
+		}
+	}
+}
