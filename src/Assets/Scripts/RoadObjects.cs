@@ -30,6 +30,7 @@ public class RoadObjects : MonoBehaviour {
                 if (newObject == last) {
 				  Debug.Log ("resufle");
 				  Utils.Shuffle (ref ObjectList);
+				  newObject = ObjectList [0];
 				}
                 GameObject temp = (GameObject)Instantiate(newObject);
                 temp.transform.localRotation = Quaternion.identity;
