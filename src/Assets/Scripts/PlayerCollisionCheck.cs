@@ -26,7 +26,7 @@ public class PlayerCollisionCheck : MonoBehaviour {
 	{
 		switch (collision.collider.tag){
 		case "wall":
-			player.SendMessage("StartRagdoll");
+			player.SendMessage("EnableRagdoll");
 		break;
 
 		}
