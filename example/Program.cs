@@ -16,8 +16,11 @@ public static class Program {
 			line = line.Trim ();
 			string[] button = line.Split ('.');
 			if (float.TryParse (line, out float seconds)) Run (seconds);
-			else if (button.Length == 2 && GameObject.Find (button [0])) GameObject.Find (button [0]).SendMessage (button [1]);
-			else if (button.Length == 2) Console.WriteLine ("no object " + button [0]);
+			else if (button.Length == 2) {
+				GameObject target = GameObject.Find (button [0]);
+				if (target) target.SendMessage (button [1]);
+				else Console.WriteLine ("no object " + button [0]);
+			}
 			else { Engine.Press (line); Run (1 / 60f); }
 			if (!Engine.quit) Show ();
 		}
