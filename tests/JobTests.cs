@@ -182,7 +182,7 @@ public class JobTests {
 		pc.CoinsCollected = 12;
 		game.SendMessage ("GameOver");
 		Assert.Equal (12, PlayerPrefs.GetInt ("Player Score"));
-		Assert.Contains ("ReportProgress ACHIEVEMENT_10_ID 12", output.ToString ());
+		Assert.Contains ("ReportProgress ACHIEVEMENT_10_ID 100", output.ToString ());
 		Assert.Contains ("ReportScore 12 to LEADERBOARD_ID", output.ToString ());
 		Assert.Contains ("CustomEvent gameOver Score=12", output.ToString ());
 		Assert.Equal (0, pc.PlayerSpeed);
@@ -191,14 +191,14 @@ public class JobTests {
 	}
 
 	[Theory]
-	[InlineData (5, 7, null)]
-	[InlineData (60, 60, "ACHIEVEMENT_50_ID 60")]
-	[InlineData (1000, 1000, "ACHIEVEMENT_1000_ID 1000")]
-	public void OnlyANewBestIsSavedAndReachesItsBand (int coins, int best, string achievement) {
+	[InlineData (5, 7, "")]
+	[InlineData (60, 60, "ACHIEVEMENT_10_ID 100; ACHIEVEMENT_50_ID 100")]
+	[InlineData (1000, 1000, "ACHIEVEMENT_10_ID 100; ACHIEVEMENT_50_ID 100; ACHIEVEMENT_100_ID 100; ACHIEVEMENT_500_ID 100; ACHIEVEMENT_1000_ID 100")]
+	public void OnlyANewBestIsSavedAndUnlocksItsTiers (int coins, int best, string achievements) {
 		pc.CoinsCollected = coins;
 		game.SendMessage ("GameOver");
 		Assert.Equal (best, PlayerPrefs.GetInt ("Player Score"));
-		Assert.Equal (achievement, output.ToString ().Split ('\n').Where (l => l.StartsWith ("Social.ReportProgress ")).Select (l => l.Substring (22).Trim ()).SingleOrDefault ());
+		Assert.Equal (achievements, string.Join ("; ", output.ToString ().Split ('\n').Where (l => l.StartsWith ("Social.ReportProgress ")).Select (l => l.Substring (22).Trim ())));
 	}
 
 	[Fact]

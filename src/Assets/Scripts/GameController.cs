@@ -112,28 +112,28 @@ public class GameController : MonoBehaviour
 
 
 
-            if (coinsColl >= 10 & coinsColl < 50) {
-                Social.ReportProgress("ACHIEVEMENT_10_ID", coinsColl, (bool success) => {
+            if (coinsColl >= 10) {
+                Social.ReportProgress("ACHIEVEMENT_10_ID", 100.0, (bool success) => {
                 });
             }
 
-            if (coinsColl >= 50 & coinsColl < 100) {
-                Social.ReportProgress("ACHIEVEMENT_50_ID", coinsColl, (bool success) => {
+            if (coinsColl >= 50) {
+                Social.ReportProgress("ACHIEVEMENT_50_ID", 100.0, (bool success) => {
                 });
             }
 
-            if (coinsColl >= 100 & coinsColl < 500) {
-                Social.ReportProgress("ACHIEVEMENT_100_ID", coinsColl, (bool success) => {
+            if (coinsColl >= 100) {
+                Social.ReportProgress("ACHIEVEMENT_100_ID", 100.0, (bool success) => {
                 });
             }
 
-            if (coinsColl >= 500 & coinsColl < 1000) {
-                Social.ReportProgress("ACHIEVEMENT_500_ID", coinsColl, (bool success) => {
+            if (coinsColl >= 500) {
+                Social.ReportProgress("ACHIEVEMENT_500_ID", 100.0, (bool success) => {
                 });
             }
 
             if (coinsColl >= 1000) {
-                Social.ReportProgress("ACHIEVEMENT_1000_ID", coinsColl, (bool success) => {
+                Social.ReportProgress("ACHIEVEMENT_1000_ID", 100.0, (bool success) => {
                 });
             }
 
