@@ -25,7 +25,7 @@ public class CrashTestDummyController : MonoBehaviour {
 
 	public void EnableRagdoll () {
 		for (int i = 0; i < Children.Count; i++) {
-			GameObject child = Children[i] as GameObject;
+			GameObject child = Children[i];
 			child.gameObject.GetComponent<Collider>().enabled = true;
 			child.gameObject.GetComponent<Rigidbody>().useGravity = true;
 			Physics.IgnoreCollision(Collider.GetComponent<Collider>(), child.gameObject.GetComponent<Collider>());

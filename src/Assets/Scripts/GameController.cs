@@ -37,9 +37,8 @@ public class GameController : MonoBehaviour
     void Start ()
     {
         PlayGamesPlatform.Activate();
-        int playerScore = PlayerPrefs.GetInt("Player Score");
+        BestScore = PlayerPrefs.GetInt("Player Score");
         PlayerPrefs.Save();
-        BestScore = playerScore;
 
         GameOverB = true;
 
@@ -97,8 +96,7 @@ public class GameController : MonoBehaviour
     public void GameOver()
     {
 
-        int playerScore = PlayerPrefs.GetInt("Player Score");
-        BestScore = playerScore;
+        BestScore = PlayerPrefs.GetInt("Player Score");
 
         int coinsColl = player.GetComponent<PlayerController> ().CoinsCollected;
 
@@ -146,10 +144,9 @@ public class GameController : MonoBehaviour
 
 
 
-        string eventName = "gameOver";
         var parameters = new Dictionary<string,object>();
         parameters.Add("Score", coinsColl);
-        Analytics.CustomEvent(eventName, parameters);
+        Analytics.CustomEvent("gameOver", parameters);
 
 
 

@@ -35,8 +35,7 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	void updateDistance () {
-		float smoothDeltaTime = Time.smoothDeltaTime;
-		Distance += smoothDeltaTime * PlayerSpeed;
+		Distance += Time.smoothDeltaTime * PlayerSpeed;
 	}
 
 	public void MoveFast () {

@@ -13,7 +13,6 @@ public class RoadObjects : MonoBehaviour {
 	void Start () {
         awake = true;
         Game = GameObject.Find ("Game");
-		bool go = Game.GetComponent<GameController> ().GameOverB;
 		generate = Game.GetComponent<WorldGenerator> ().GenerateRoadObj;
 
 	}
@@ -32,7 +31,7 @@ public class RoadObjects : MonoBehaviour {
 				  Utils.Shuffle (ref ObjectList);
 				  newObject = ObjectList [0];
 				}
-                GameObject temp = (GameObject)Instantiate(newObject);
+                GameObject temp = Instantiate(newObject);
                 temp.transform.localRotation = Quaternion.identity;
                 temp.transform.SetParent(transform, false);
 				Game.GetComponent<WorldGenerator> ().LastPiece = newObject;
@@ -42,8 +41,7 @@ public class RoadObjects : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        bool go = Game.GetComponent<GameController>().GameOverB;
-		if (go) {
+		if (Game.GetComponent<GameController>().GameOverB) {
 			foreach (Transform child in transform) {
 				GameObject.Destroy(child.gameObject);
 			}
