@@ -36,7 +36,7 @@ public class CollisionCheck : MonoBehaviour {
 		Destroy (obj.gameObject);
 	} 
 
-	IEnumerator SetActive(float waitTime, GameObject obj){
+	IEnumerator WaitAndDeactivate(float waitTime, GameObject obj){
 		yield return new WaitForSeconds(waitTime);
 		obj.SetActive(false);
 	}
@@ -50,7 +50,7 @@ public class CollisionCheck : MonoBehaviour {
 			if (other.GetComponent<Collider>().tag == "ObstacleBlue") {
 				StartCoroutine(WaitAndDestroy(0.0f, other.gameObject));
 				CollectFX.SetActive(true);
-				StartCoroutine(SetActive(0.25f, CollectFX));
+				StartCoroutine(WaitAndDeactivate(0.25f, CollectFX));
 				player.GetComponent<PlayerController>().CoinsCollected += 1;
 				if (!collect.isPlaying) {
 					collect.Play ();
@@ -61,7 +61,7 @@ public class CollisionCheck : MonoBehaviour {
 				WrongFX.transform.position = new Vector3(other.transform.position.x, WrongFX.transform.position.y, WrongFX.transform.position.z);
 				WrongFX.GetComponent<ParticleSystem>().startColor = new Color(1f,0.1f,0.1f,1f);
 				WrongFX.SetActive(true);
-				StartCoroutine(SetActive(1f, WrongFX));
+				StartCoroutine(WaitAndDeactivate(1f, WrongFX));
 				game.GetComponent<GameController>().WrongPiece();
 				StartCoroutine(WaitAndDestroy(0.0f, other.gameObject));
 				if (!error.isPlaying) {
@@ -75,7 +75,7 @@ public class CollisionCheck : MonoBehaviour {
 				WrongFX.GetComponent<ParticleSystem>().startColor = new Color(0f,1f,1f,1f);
 				WrongFX.transform.position = new Vector3(other.transform.position.x, WrongFX.transform.position.y, WrongFX.transform.position.z);
 				WrongFX.SetActive(true);
-				StartCoroutine(SetActive(1f, WrongFX));
+				StartCoroutine(WaitAndDeactivate(1f, WrongFX));
 				game.GetComponent<GameController>().WrongPiece();
 				StartCoroutine(WaitAndDestroy(0.0f, other.gameObject));
 				if (!error.isPlaying) {
@@ -85,7 +85,7 @@ public class CollisionCheck : MonoBehaviour {
 			if (other.GetComponent<Collider>().tag == "ObstacleRed") {
 				StartCoroutine(WaitAndDestroy(0.0f, other.gameObject));
 				CollectFX.SetActive(true);
-				StartCoroutine(SetActive(0.25f, CollectFX));
+				StartCoroutine(WaitAndDeactivate(0.25f, CollectFX));
 				player.GetComponent<PlayerController>().CoinsCollected += 1;
 				if (!collect.isPlaying) {
 					collect.Play ();

@@ -24,7 +24,7 @@ public class CollisionMissCheck : MonoBehaviour {
 		Game.GetComponent<GameController>().MissedPiece();
 	} 
 
-	IEnumerator SetActive(float waitTime, GameObject obj){
+	IEnumerator WaitAndDeactivate(float waitTime, GameObject obj){
 		yield return new WaitForSeconds(waitTime);
 		obj.SetActive(false);
 	}
