@@ -57,7 +57,7 @@ public static class Program {
 	}
 }
 
-// The scene of the level "Game", as ../shared/JOBS.md describes it; sizes are the stand-in's collider boxes.
+// The scene of the level "Game"; sizes are the stand-in's collider boxes.
 public static class Scene {
 
 	static GameObject Make (string name, GameObject parent = null, float x = 0, float z = 0) {
@@ -143,7 +143,7 @@ public static class Scene {
 			}
 		world.RoadPieces = new GameObject[5];
 		for (int i = 0; i < 5; i++) {
-			world.RoadPieces [i] = Make ("Road", null, 0, i * 20);
+			world.RoadPieces [i] = Make ("Road", null, 0, i * world.PieceLength);
 			world.RoadPieces [i].AddComponent<RoadObjects> ().ObjectList = obstacles.ToArray ();
 		}
 

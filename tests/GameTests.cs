@@ -1,4 +1,4 @@
-// One test for each job of ../shared/JOBS.md, on the example's scene, then the rules that the jobs rest on.
+// The game on the example's scene: a test for each thing that it does, then the rules that these rest on.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -7,13 +7,13 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-public class JobTests {
+public class GameTests {
 	StringWriter output = new StringWriter ();
 	GameObject game, player;
 	GameController gc;
 	PlayerController pc;
 
-	public JobTests () {
+	public GameTests () {
 		System.Console.SetOut (output);
 		PlayerPrefs.SetInt ("Player Score", 7);
 		Program.Start ();
@@ -208,7 +208,7 @@ public class JobTests {
 		game.SendMessage ("GameOver");
 		Run (1.1f);
 		game.SendMessage ("RestartGame");
-		Assert.Equal ((false, 25f, 0), (gc.GameOverB, pc.PlayerSpeed, pc.CoinsCollected));
+		Assert.Equal ((false, gc.playerSpeed, 0), (gc.GameOverB, pc.PlayerSpeed, pc.CoinsCollected));
 		Assert.Equal ((false, true), (gc.GameOverScreen.activeSelf, gc.IngameUI.activeSelf));
 		pc.CoinsCollected = 2;
 		game.SendMessage ("EndGame");
