@@ -103,7 +103,7 @@ public class GameController : MonoBehaviour
 
 
         if (coinsColl > BestScore) {
-            BestScore = player.GetComponent<PlayerController> ().CoinsCollected;
+            BestScore = coinsColl;
 
             PlayerPrefs.SetInt("Player Score", BestScore);
             PlayerPrefs.Save();
